@@ -37,7 +37,10 @@ public class GPGSmanager : MonoBehaviour, RealTimeMultiplayerListener {
 		}
 
 		private void Update () {
-			
+			if (logged && !loaded && Social.localUser.image != null) {
+				loaded = true;
+				gpgLoadpic ();
+			}
 		}
 		#endregion
 

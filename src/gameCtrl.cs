@@ -61,6 +61,7 @@ public class gameCtrl : MonoBehaviour  {
 		// The holder's size from the editor is kept as the base size. Every later resize starts
 		// from it and multiplies by a per-sprite factor, so the factors never compound.
 		iniSpriteSize = GameObject.Find ("spAssetHolder").GetComponent<RectTransform> ().sizeDelta;
+		iniContentLists ();
 	}
 	/// <summary>
 	/// Browse helper. It shows sprite 0 centred at its base size scaled by spSizes[0], with the
@@ -683,9 +684,6 @@ public class gameCtrl : MonoBehaviour  {
 			} else {
 				if (Input.touchCount > 0) {
 					touchElapsed += Time.deltaTime;
-					// Here touchState is set before it is checked, so the lifted-then-pressed
-					// branch below can never be true.
-					touchState = true;
 					if (!currentFly && touchState && touchElapsed > timePerImg / 1.8f)
 						timeElapsed = timePerImg * 1.01f;
 					if (!currentFly && !touchState && timeElapsed > 0) {
@@ -697,6 +695,7 @@ public class gameCtrl : MonoBehaviour  {
 							playBlastAnim ();
 						}
 					} 
+					touchState = true;
 				} else {
 					if (currentFly) {
 						if (touchState) {
