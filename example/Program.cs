@@ -84,7 +84,8 @@ public static class Program {
 
 	/// <summary>
 	/// Prints each canvas that is shown and, under it, each active object's enabled text, its
-	/// image's sprite and a button that can't be pressed; then the sound volume.
+	/// image's sprite, a button that can't be pressed and an animation or effect that has been
+	/// played; then the sound volume.
 	/// </summary>
 	static void show () {
 		foreach (Canvas c in UnityEngine.Object.FindObjectsOfType<Canvas> ().Where (c => c.enabled)) {
@@ -103,9 +104,12 @@ public static class Program {
 			Text text = g.GetComponent<Text> ();
 			Image image = g.GetComponent<Image> ();
 			Button button = g.GetComponent<Button> ();
+			Animation animation = g.GetComponent<Animation> ();
+			ParticleSystem effect = g.GetComponent<ParticleSystem> ();
 			string line = (text != null && text.enabled && text.text != string.Empty ? " \"" + text.text.Replace ("\n", " ") + "\"" : "")
 				+ (image != null && image.enabled && image.sprite != null ? " [" + image.sprite.name + "]" : "")
-				+ (button != null && !button.interactable ? " (not interactable)" : "");
+				+ (button != null && !button.interactable ? " (not interactable)" : "")
+				+ ((animation != null && animation.isPlaying) || (effect != null && effect.isPlaying) ? " (playing)" : "");
 			Console.WriteLine (indent + g.name + line);
 			showChildren (g.transform, indent + "  ");
 		}
