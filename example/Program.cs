@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -60,7 +61,7 @@ public static class Program {
 		}
 	}
 
-	static int[] numbers (System.Collections.Generic.IEnumerable<string> words) {
+	static int[] numbers (IEnumerable<string> words) {
 		int n;
 		return words.All (s => int.TryParse (s, out n)) ? words.Select (int.Parse).ToArray () : null;
 	}
