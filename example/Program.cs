@@ -13,7 +13,7 @@ using GooglePlayGames.BasicApi.Multiplayer;
 /// 0.02 s, and carries out the commands typed on standard input, one a line.
 /// </summary>
 public static class Program {
-	const float frame = 0.02f;
+	public const float frame = 0.02f;
 	const string usage = "commands: click OBJECT METHOD [ARG] | down SECONDS | up SECONDS | escape | offline | online | account NAME | peer ID NAME | connect | fail | message ID INT... | show";
 
 	public static void Main () {
@@ -36,9 +36,7 @@ public static class Program {
 			click (w [1], w [2], w.Skip (3).ToArray ());
 		} else if ((w [0] == "down" || w [0] == "up") && w.Length == 2 && float.TryParse (w [1], NumberStyles.Float, CultureInfo.InvariantCulture, out seconds)) {
 			Input.touchCount = w [0] == "down" ? 1 : 0;
-			for (int i = 0; i < Math.Round (seconds / frame); i++) {
-				PlayerLoop.runFrame (frame);
-			}
+			frames (seconds);
 		} else if (w [0] == "escape" && w.Length == 1) {
 			Input.pressKey (KeyCode.Escape);
 			PlayerLoop.runFrame (frame);
@@ -58,6 +56,15 @@ public static class Program {
 			show ();
 		} else {
 			Console.WriteLine (usage);
+		}
+	}
+
+	/// <summary>
+	/// Runs that many seconds of frames.
+	/// </summary>
+	public static void frames (float seconds) {
+		for (int i = 0; i < Math.Round (seconds / frame); i++) {
+			PlayerLoop.runFrame (frame);
 		}
 	}
 

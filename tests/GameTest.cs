@@ -15,7 +15,7 @@ using Xunit;
 /// frames of 0.02 s through the stand-in's player loop. What the game prints is kept in output.
 /// </summary>
 public class GameTest : IDisposable {
-	const float frame = 0.02f;
+	const float frame = Program.frame;
 	readonly string saves = Path.Combine (Path.GetTempPath (), "fly-game-test-" + Guid.NewGuid ());
 	readonly TextWriter console = Console.Out;
 	protected readonly StringWriter output = new StringWriter ();
@@ -89,20 +89,15 @@ public class GameTest : IDisposable {
 		PlayerLoop.runFrame (frame);
 	}
 
-	protected void frames (float seconds) {
-		for (int i = 0; i < Math.Round (seconds / frame); i++) {
-			PlayerLoop.runFrame (frame);
-		}
-	}
 
 	protected void hold (float seconds) {
 		Input.touchCount = 1;
-		frames (seconds);
+		Program.frames (seconds);
 	}
 
 	protected void lift (float seconds) {
 		Input.touchCount = 0;
-		frames (seconds);
+		Program.frames (seconds);
 	}
 
 	/// <summary>

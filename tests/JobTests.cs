@@ -135,7 +135,7 @@ public class JobTests : GameTest {
 		click (gpgs.openLeaderBoard);
 		Assert.True (gpgs.logged);
 		Assert.DoesNotContain ("leaderboard", output.ToString ());
-		frames (0.1f);
+		Program.frames (0.1f);
 		Assert.Contains ("Play Games: leaderboard YOUR_LEADERBOARD_ID: ", output.ToString ());
 		player.AddScore (12);
 		player.AddScore (5);

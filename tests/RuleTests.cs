@@ -135,7 +135,7 @@ public class RuleTests : GameTest {
 		click (gpgs.gpgLoginLogout);
 		click (gpgs.openLeaderBoard);
 		click (gpgs.startQuickGame);
-		frames (0.2f);
+		Program.frames (0.2f);
 		Assert.True (GameObject.Find ("noInternetBox").GetComponent<Animation> ().isPlaying);
 		Assert.False (gpgs.logged);
 		Assert.DoesNotContain ("Play Games", output.ToString ());
@@ -144,7 +144,7 @@ public class RuleTests : GameTest {
 	[Fact]
 	public void signInWithNoAccountFailsAndStaysSignedOut () {
 		click (gpgs.startQuickGame);
-		frames (0.2f);
+		Program.frames (0.2f);
 		Assert.Equal ("SIGN IN FAILED", text ("statusindicator"));
 		Assert.False (gpgs.logged);
 		Assert.Null (sprite ("playeravatar"));
