@@ -114,11 +114,12 @@ namespace GooglePlayGames.BasicApi.Multiplayer {
 		}
 
 		/// <summary>
-		/// A player joins the room; once it is connected, the room tells of the new peer.
+		/// A player joins the room; while the room is open, set up or connected, the room tells of
+		/// the new peer.
 		/// </summary>
 		public void peerJoins (string id, string name) {
 			peers.Add (new Participant (id, name));
-			if (connected) {
+			if (listener != null) {
 				listener.OnPeersConnected (new string[] { id });
 			}
 		}

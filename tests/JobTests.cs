@@ -148,7 +148,9 @@ public class JobTests : GameTest {
 		signIn ("a");
 		click (game.showMultiplayerUI);
 		click (gpgs.startQuickGame);
+		// b connects while the room is set up, before the players are known: nothing is dealt yet
 		room.peerJoins ("b", "Bea");
+		Assert.DoesNotContain ("Play Games: to", output.ToString ());
 		room.connect ();
 		var order = sent ("all");
 		Assert.Equal (0, order [0]);
