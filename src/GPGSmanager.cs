@@ -590,14 +590,16 @@ public class GPGSmanager : MonoBehaviour, RealTimeMultiplayerListener {
 
 
 		/// <summary>
-		/// The host sends the stored sequence to the last id in the array, so late-joining peers
-		/// get the same order. Only the host sends it. Peers that connect while the room is set up,
+		/// The host sends the stored sequence to each id in the array, so late-joining peers get
+		/// the same order. Only the host sends it. Peers that connect while the room is set up,
 		/// before any match has set up playersList, get the order from OnRoomConnected instead.
 		/// </summary>
 		public void OnPeersConnected (string[] participantIds) {
 				if (playersList.Count > 0 && playersList [0].ParticipantId == currentPlayer.ParticipantId) {
 						byte[] b = spSequence.ToArray ();
-						PlayGamesPlatform.Instance.RealTime.SendMessage (true, participantIds [participantIds.Length - 1], b);
+						for (int i = 0; i < participantIds.Length; i++) {
+								PlayGamesPlatform.Instance.RealTime.SendMessage (true, participantIds [i], b);
+						}
 				}
 		}
 
