@@ -929,7 +929,7 @@ public class gameCtrl : MonoBehaviour  {
 			// cleared until they arrive.
 			gpgsScript.sendScore (score);
 			GetComponent<heyZapManager>().showInterstitial ();
-			((Canvas)GameObject.Find ("MPscoreCanvas").GetComponent (typeof(Canvas))).enabled = true;
+			GameObject.Find ("MPscoreCanvas").GetComponent<Canvas> ().enabled = true;
 		} else {
 			GameObject.Find ("scoreContainer").GetComponent<Text> ().text = score.ToString ();
 			if (!tutorialOn) {
@@ -943,7 +943,7 @@ public class gameCtrl : MonoBehaviour  {
 				}
 				GameObject.Find ("GPGSCarrier").GetComponent<Player> ().AddScore (score);
 				GameObject.Find ("highScoreContainer").GetComponent<Text> ().text = GameObject.Find ("GPGSCarrier").GetComponent<Player> ().highscore.ToString ();
-				((Canvas)GameObject.Find ("SPscoreCanvas").GetComponent (typeof(Canvas))).enabled = true;
+				GameObject.Find ("SPscoreCanvas").GetComponent<Canvas> ().enabled = true;
 				// An interstitial ad is shown when at least 30 s of play have passed since the
 				// last one, or after a score above 10.
 				if (adTime >= 30||score>10) {
@@ -967,7 +967,7 @@ public class gameCtrl : MonoBehaviour  {
 	{
 		startWith10Btn.SetActive (b);
 		if (b) {
-			((Text)startWith10Btn.transform.GetChild (0).GetComponent (typeof(Text))).text = "START WITH <color=#ff0000ff>+10</color>";
+			startWith10Btn.transform.GetChild (0).GetComponent<Text> ().text = "START WITH <color=#ff0000ff>+10</color>";
 		}
 	}
 	public void updateScoresInUI()
@@ -1016,7 +1016,7 @@ public class gameCtrl : MonoBehaviour  {
 			tutorialOn = false;
 			iniVars ();
 			HideAllCanvas ();
-			((Canvas)GameObject.Find ("GameCanvas").GetComponent (typeof(Canvas))).enabled = true;
+			GameObject.Find ("GameCanvas").GetComponent<Canvas> ().enabled = true;
 			touchOn = true;
 			gameOn = false;
 			GameObject.Find ("tutorialText").GetComponent<Text> ().enabled = false;
@@ -1039,7 +1039,7 @@ public class gameCtrl : MonoBehaviour  {
 		score = 10;
 		GameObject.Find ("score").GetComponent<Text> ().text = score.ToString ();
 		HideAllCanvas ();
-		((Canvas)GameObject.Find ("GameCanvas").GetComponent (typeof(Canvas))).enabled = true;
+		GameObject.Find ("GameCanvas").GetComponent<Canvas> ().enabled = true;
 		touchOn = true;
 		gameOn = false;
 		GameObject.Find ("tutorialText").GetComponent<Text> ().enabled = false;
@@ -1051,19 +1051,19 @@ public class gameCtrl : MonoBehaviour  {
 		blastState = 0;
 		// The tutorial can leave the game frozen, so every screen change restores normal speed.
 		Time.timeScale = 1f;
-		((Canvas)GameObject.Find ("homeUICanvas").GetComponent (typeof(Canvas))).enabled = false;
-		((Canvas)GameObject.Find ("multiplayerUICanvas").GetComponent (typeof(Canvas))).enabled = false;
-		((Canvas)GameObject.Find ("GameCanvas").GetComponent (typeof(Canvas))).enabled = false;
-		((Canvas)GameObject.Find ("SPscoreCanvas").GetComponent (typeof(Canvas))).enabled = false;
-		((Canvas)GameObject.Find ("MPscoreCanvas").GetComponent (typeof(Canvas))).enabled = false;
-		((Canvas)GameObject.Find ("ListAllCanvas").GetComponent (typeof(Canvas))).enabled = false;
+		GameObject.Find ("homeUICanvas").GetComponent<Canvas> ().enabled = false;
+		GameObject.Find ("multiplayerUICanvas").GetComponent<Canvas> ().enabled = false;
+		GameObject.Find ("GameCanvas").GetComponent<Canvas> ().enabled = false;
+		GameObject.Find ("SPscoreCanvas").GetComponent<Canvas> ().enabled = false;
+		GameObject.Find ("MPscoreCanvas").GetComponent<Canvas> ().enabled = false;
+		GameObject.Find ("ListAllCanvas").GetComponent<Canvas> ().enabled = false;
 	}
 	public void showMultiplayerUI()
 	{
 		blastState = 0;
 		PlaySound ("click");
 		HideAllCanvas ();
-		((Canvas)GameObject.Find ("multiplayerUICanvas").GetComponent (typeof(Canvas))).enabled = true;
+		GameObject.Find ("multiplayerUICanvas").GetComponent<Canvas> ().enabled = true;
 	}
 	/// <summary>
 	/// First tutorial card, showing a flying example (sprite 3).
@@ -1083,7 +1083,7 @@ public class gameCtrl : MonoBehaviour  {
 		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().sizeDelta *= spSizes[3];
 		GameObject.Find ("score").GetComponent<Text> ().text = string.Empty;
 		HideAllCanvas ();
-		((Canvas)GameObject.Find ("GameCanvas").GetComponent (typeof(Canvas))).enabled = true;
+		GameObject.Find ("GameCanvas").GetComponent<Canvas> ().enabled = true;
 		GameObject.Find ("tutorialText").GetComponent<Text> ().enabled = true;
 		GameObject.Find("tutorialText").GetComponent<Text> ().text = "ALWAYS TOUCH THE SCREEN \n IF YOU SEE A THING THAT CAN FLY \n LIFT YOUR FINGER AND PUT IT BACK IMMEDIATELY";
 	}
@@ -1105,7 +1105,7 @@ public class gameCtrl : MonoBehaviour  {
 		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().sizeDelta *= spSizes[8];
 		GameObject.Find ("score").GetComponent<Text> ().text = string.Empty;
 		HideAllCanvas ();
-		((Canvas)GameObject.Find ("GameCanvas").GetComponent (typeof(Canvas))).enabled = true;
+		GameObject.Find ("GameCanvas").GetComponent<Canvas> ().enabled = true;
 		GameObject.Find ("tutorialText").GetComponent<Text> ().enabled = true;
 		GameObject.Find("tutorialText").GetComponent<Text> ().text = "DON'T LIFT YOUR FINGER FOR THINGS THAT CANNOT FLY";
 	}
@@ -1149,7 +1149,7 @@ public class gameCtrl : MonoBehaviour  {
 			spItems.Add (6);
 			spItems.Add (7);
 			HideAllCanvas ();
-			((Canvas)GameObject.Find ("GameCanvas").GetComponent (typeof(Canvas))).enabled = true;
+			GameObject.Find ("GameCanvas").GetComponent<Canvas> ().enabled = true;
 			touchOn = true;
 			gameOn = false;
 			GameObject.Find ("tutorialText").GetComponent<Text> ().enabled = true;
@@ -1157,7 +1157,7 @@ public class gameCtrl : MonoBehaviour  {
 		} else {
 			tutNextBtn.SetActive (false);
 			HideAllCanvas ();
-			((Canvas)GameObject.Find ("ListAllCanvas").GetComponent (typeof(Canvas))).enabled = true;
+			GameObject.Find ("ListAllCanvas").GetComponent<Canvas> ().enabled = true;
 		}
 	}
 	public void startMultiplayerGame()
@@ -1188,7 +1188,7 @@ public class gameCtrl : MonoBehaviour  {
 		for (int x = 0; x < totalPlayers; x++)
 			scoresList.Add(-1000);
 		HideAllCanvas ();
-		((Canvas)GameObject.Find ("GameCanvas").GetComponent (typeof(Canvas))).enabled = true;
+		GameObject.Find ("GameCanvas").GetComponent<Canvas> ().enabled = true;
 		touchOn = true;
 		gameOn = false;
 		GameObject.Find ("tutorialText").GetComponent<Text> ().enabled = false;
@@ -1200,7 +1200,7 @@ public class gameCtrl : MonoBehaviour  {
 		PlaySound ("click");
 		Time.timeScale = 1f;
 		HideAllCanvas ();
-		((Canvas)GameObject.Find ("homeUICanvas").GetComponent (typeof(Canvas))).enabled = true;
+		GameObject.Find ("homeUICanvas").GetComponent<Canvas> ().enabled = true;
 		gameOn = false;
 		touchOn = false;
 		tutorialOn = false;

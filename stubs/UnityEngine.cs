@@ -73,10 +73,6 @@ namespace UnityEngine {
 			return components.OfType<T> ().FirstOrDefault ();
 		}
 
-		public Component GetComponent (Type type) {
-			return components.FirstOrDefault (c => type.IsInstanceOfType (c));
-		}
-
 		public T[] GetComponents<T> () {
 			return components.OfType<T> ().ToArray ();
 		}
@@ -102,10 +98,6 @@ namespace UnityEngine {
 
 		public T GetComponent<T> () {
 			return gameObject.GetComponent<T> ();
-		}
-
-		public Component GetComponent (Type type) {
-			return gameObject.GetComponent (type);
 		}
 
 		internal virtual Component clone () {
