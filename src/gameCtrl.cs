@@ -89,8 +89,8 @@ public class gameCtrl : MonoBehaviour  {
 		GameObject.Find ("spAssetHolder").GetComponent<Image>().sprite = spAssets [currentSP];
 		// Offsets in spPos are in units of 1/220 of the screen width, so the layout scales with
 		// the device. For example, on a 1080 px wide screen one unit is about 4.91 px.
-		float po1 = ((float)Screen.width/220f);
-		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos[currentSP].x*po1), ((float)Screen.height/2)+(spPos[currentSP].y*po1), 0f);
+		float posUnit = Screen.width/220f;
+		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos[currentSP].x*posUnit), ((float)Screen.height/2)+(spPos[currentSP].y*posUnit), 0f);
 		GameObject.Find ("spAssetHolder").GetComponent<RectTransform> ().sizeDelta = iniSpriteSize;
 		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().sizeDelta *= spSizes[currentSP];
 		GameObject.Find ("score").GetComponent<Text> ().text = currentSP.ToString();
@@ -105,8 +105,8 @@ public class gameCtrl : MonoBehaviour  {
 			currentSP = spAssets.Count - 1;
 		GameObject.Find ("spAssetHolder").GetComponent<Image>().color = new Color (1f, 1f, 1f, 1f);
 		GameObject.Find ("spAssetHolder").GetComponent<Image>().sprite = spAssets [currentSP];
-		float po1 = ((float)Screen.width/220f);
-		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos[currentSP].x*po1), ((float)Screen.height/2)+(spPos[currentSP].y*po1), 0f);
+		float posUnit = Screen.width/220f;
+		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos[currentSP].x*posUnit), ((float)Screen.height/2)+(spPos[currentSP].y*posUnit), 0f);
 		GameObject.Find ("spAssetHolder").GetComponent<RectTransform> ().sizeDelta = iniSpriteSize;
 		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().sizeDelta *= spSizes[currentSP];
 		GameObject.Find ("score").GetComponent<Text> ().text = currentSP.ToString();
@@ -117,8 +117,8 @@ public class gameCtrl : MonoBehaviour  {
 	/// </summary>
 	public void updateSp()
 	{
-		float po1 = ((float)Screen.width/220f);
-		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos [currentSP].x * po1), ((float)Screen.height/2)+(spPos [currentSP].y * po1), 0f);
+		float posUnit = Screen.width/220f;
+		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos [currentSP].x * posUnit), ((float)Screen.height/2)+(spPos [currentSP].y * posUnit), 0f);
 		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().sizeDelta = iniSpriteSize;
 		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().sizeDelta *= spSizes[currentSP];
 	}
@@ -236,17 +236,17 @@ public class gameCtrl : MonoBehaviour  {
 		// blast frame and then moved by up to ±2 units. This makes the shake stay centred instead
 		// of drifting away. Sprite 56 is the fixed anchor for the blast.
 		if (is_blastPlaying) {
-			float po1 = ((float)Screen.width/220f);
+			float posUnit = Screen.width/220f;
 			if (blastState == 0)
-				GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos[56].x*po1), ((float)Screen.height/2)+(spPos[56].y*po1), 0f);
+				GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos[56].x*posUnit), ((float)Screen.height/2)+(spPos[56].y*posUnit), 0f);
 			else if (blastState == 1)
-				GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+((spPos[56].x+0.28f)*po1), ((float)Screen.height/2)+((spPos[56].y+20.6f)*po1), 0f);
+				GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+((spPos[56].x+0.28f)*posUnit), ((float)Screen.height/2)+((spPos[56].y+20.6f)*posUnit), 0f);
 			else if (blastState == 2)
-				GameObject.Find ("spAssetHolder").GetComponent<RectTransform> ().position = new Vector3 (((float)Screen.width/2)+((spPos[56].x+0.28f)*po1), ((float)Screen.height/2)+((spPos[56].y-1f)*po1), 0f);
+				GameObject.Find ("spAssetHolder").GetComponent<RectTransform> ().position = new Vector3 (((float)Screen.width/2)+((spPos[56].x+0.28f)*posUnit), ((float)Screen.height/2)+((spPos[56].y-1f)*posUnit), 0f);
 			else if (blastState == 3)
-				GameObject.Find ("spAssetHolder").GetComponent<RectTransform> ().position = new Vector3 (((float)Screen.width/2)+((spPos[56].x+0.28f)*po1), ((float)Screen.height/2)+((spPos[56].y-1f)*po1), 0f);
+				GameObject.Find ("spAssetHolder").GetComponent<RectTransform> ().position = new Vector3 (((float)Screen.width/2)+((spPos[56].x+0.28f)*posUnit), ((float)Screen.height/2)+((spPos[56].y-1f)*posUnit), 0f);
 			RectTransform spAssetHolder = GameObject.Find ("spAssetHolder").GetComponent<RectTransform>();
-			spAssetHolder.position = spAssetHolder.position + new Vector3 (Random.Range(-2f,2f)*po1, Random.Range(-2f,2f)*po1, 0f);
+			spAssetHolder.position = spAssetHolder.position + new Vector3 (Random.Range(-2f,2f)*posUnit, Random.Range(-2f,2f)*posUnit, 0f);
 		}
 
 		// The tutorial takes priority over multiplayer, which takes priority over normal play.
@@ -473,8 +473,8 @@ public class gameCtrl : MonoBehaviour  {
 			if (timeElapsed == 0&&spItems.Count >0) {
 				GameObject.Find ("spAssetHolder").GetComponent<Image>().color = new Color (1f, 1f, 1f, 1f);
 				GameObject.Find ("spAssetHolder").GetComponent<Image>().sprite = spAssets [spItems[0]];
-				float po1 = ((float)Screen.width/220f);
-				GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos[spItems[0]].x*po1), ((float)Screen.height/2)+(spPos[spItems[0]].y*po1), 0f);
+				float posUnit = Screen.width/220f;
+				GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos[spItems[0]].x*posUnit), ((float)Screen.height/2)+(spPos[spItems[0]].y*posUnit), 0f);
 				GameObject.Find ("spAssetHolder").GetComponent<RectTransform> ().sizeDelta = iniSpriteSize;
 				GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().sizeDelta *= spSizes[spItems[0]];
 				currentImageIndex = spItems [0];
@@ -725,8 +725,8 @@ public class gameCtrl : MonoBehaviour  {
 			if (timeElapsed == 0 && spItems.Count > 0) {
 				GameObject.Find ("spAssetHolder").GetComponent<Image>().color = new Color (1f, 1f, 1f, 1f);
 				GameObject.Find ("spAssetHolder").GetComponent<Image>().sprite = spAssets [spItems [0]];
-				float po1 = ((float)Screen.width/220f);
-				GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos[spItems[0]].x*po1), ((float)Screen.height/2)+(spPos[spItems[0]].y*po1), 0f);
+				float posUnit = Screen.width/220f;
+				GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos[spItems[0]].x*posUnit), ((float)Screen.height/2)+(spPos[spItems[0]].y*posUnit), 0f);
 				GameObject.Find ("spAssetHolder").GetComponent<RectTransform> ().sizeDelta = iniSpriteSize;
 				GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().sizeDelta *= spSizes[spItems[0]];
 				currentImageIndex = spItems [0];
@@ -873,8 +873,8 @@ public class gameCtrl : MonoBehaviour  {
 			if (timeElapsed == 0 && spItems.Count > 0) {
 				GameObject.Find ("spAssetHolder").GetComponent<Image>().color = new Color (1f, 1f, 1f, 1f);
 				GameObject.Find ("spAssetHolder").GetComponent<Image>().sprite = spAssets [spItems [0]];
-				float po1 = ((float)Screen.width/220f);
-				GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos[spItems[0]].x*po1), ((float)Screen.height/2)+(spPos[spItems[0]].y*po1), 0f);
+				float posUnit = Screen.width/220f;
+				GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos[spItems[0]].x*posUnit), ((float)Screen.height/2)+(spPos[spItems[0]].y*posUnit), 0f);
 				GameObject.Find ("spAssetHolder").GetComponent<RectTransform> ().sizeDelta = iniSpriteSize;
 				GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().sizeDelta *= spSizes[spItems[0]];
 				if (spFly [spItems[0]]) {
@@ -898,8 +898,8 @@ public class gameCtrl : MonoBehaviour  {
 	{
 		GameObject.Find ("tutorialText").GetComponent<Text>().enabled = true;
 		currentFly = false;
-		float po1 = ((float)Screen.width/220f);
-		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos[currentImageIndex].x*po1), ((float)Screen.height/2)+(spPos[currentImageIndex].y*po1), 0f);
+		float posUnit = Screen.width/220f;
+		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos[currentImageIndex].x*posUnit), ((float)Screen.height/2)+(spPos[currentImageIndex].y*posUnit), 0f);
 		if (!tutorialOn && !isMultiPlayer) {
 			if (spFly [currentImageIndex])
 				GameObject.Find ("tutorialText").GetComponent<Text> ().text = "IT CAN FLY";
@@ -1076,8 +1076,8 @@ public class gameCtrl : MonoBehaviour  {
 		tutNextBtn.SetActive (true);
 		tutNextBtn.transform.GetChild (0).GetComponent<Text> ().text = "NEXT";
 		GameObject.Find ("spAssetHolder").GetComponent<Image>().color = new Color (1f, 1f, 1f, 1f);
-		float po1 = ((float)Screen.width/220f);
-		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos[3].x*po1), ((float)Screen.height/2)+(spPos[3].y*po1), 0f);
+		float posUnit = Screen.width/220f;
+		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos[3].x*posUnit), ((float)Screen.height/2)+(spPos[3].y*posUnit), 0f);
 		GameObject.Find ("spAssetHolder").GetComponent<Image>().sprite = spAssets [3];
 		GameObject.Find ("spAssetHolder").GetComponent<RectTransform> ().sizeDelta = iniSpriteSize;
 		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().sizeDelta *= spSizes[3];
@@ -1098,8 +1098,8 @@ public class gameCtrl : MonoBehaviour  {
 		tutNextBtn.SetActive (true);
 		tutNextBtn.transform.GetChild (0).GetComponent<Text> ().text = "TEST PLAY";
 		GameObject.Find ("spAssetHolder").GetComponent<Image>().color = new Color (1f, 1f, 1f, 1f);
-		float po1 = ((float)Screen.width/220f);
-		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos[8].x*po1), ((float)Screen.height/2)+(spPos[8].y*po1), 0f);
+		float posUnit = Screen.width/220f;
+		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos[8].x*posUnit), ((float)Screen.height/2)+(spPos[8].y*posUnit), 0f);
 		GameObject.Find ("spAssetHolder").GetComponent<Image>().sprite = spAssets [8];
 		GameObject.Find ("spAssetHolder").GetComponent<RectTransform> ().sizeDelta = iniSpriteSize;
 		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().sizeDelta *= spSizes[8];
@@ -1219,8 +1219,8 @@ public class gameCtrl : MonoBehaviour  {
 	void testBlastAnim()
 	{
 		GameObject.Find ("spAssetHolder").GetComponent<Image>().sprite = spAssets [56];
-		float po1 = ((float)Screen.width/220f);
-		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos[56].x*po1), ((float)Screen.height/2)+(spPos[56].y*po1), 0f);
+		float posUnit = Screen.width/220f;
+		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+(spPos[56].x*posUnit), ((float)Screen.height/2)+(spPos[56].y*posUnit), 0f);
 		GameObject.Find ("spAssetHolder").GetComponent<RectTransform> ().sizeDelta = iniSpriteSize;
 		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().sizeDelta *= spSizes[56];
 		playBlastAnim ();
@@ -1243,8 +1243,8 @@ public class gameCtrl : MonoBehaviour  {
 		blastState = 1;
 		GameObject.Find ("spAssetHolder").GetComponent<Animation> ().Stop ();
 		GameObject.Find ("spAssetHolder").GetComponent<Image>().sprite = blastAssets [0];
-		float po1 = ((float)Screen.width/220f);
-		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+((spPos[56].x+0.28f)*po1), ((float)Screen.height/2)+((spPos[56].y+20.6f)*po1), 0f);
+		float posUnit = Screen.width/220f;
+		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+((spPos[56].x+0.28f)*posUnit), ((float)Screen.height/2)+((spPos[56].y+20.6f)*posUnit), 0f);
 		GameObject.Find ("spAssetHolder").GetComponent<RectTransform> ().sizeDelta = iniSpriteSize;
 		// The frames grow from 1.4 to 1.8 times the size of sprite 56.
 		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().sizeDelta *= 1.4f*spSizes[56];
@@ -1255,8 +1255,8 @@ public class gameCtrl : MonoBehaviour  {
 	{
 		blastState = 2;
 		GameObject.Find ("spAssetHolder").GetComponent<Image>().sprite = blastAssets [1];
-		float po1 = ((float)Screen.width/220f);
-		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+((spPos[56].x+0.28f)*po1), ((float)Screen.height/2)+((spPos[56].y-1f)*po1), 0f);
+		float posUnit = Screen.width/220f;
+		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+((spPos[56].x+0.28f)*posUnit), ((float)Screen.height/2)+((spPos[56].y-1f)*posUnit), 0f);
 		GameObject.Find ("spAssetHolder").GetComponent<RectTransform> ().sizeDelta = iniSpriteSize;
 		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().sizeDelta *= 1.8f*spSizes[56];
 	}
@@ -1264,8 +1264,8 @@ public class gameCtrl : MonoBehaviour  {
 	{
 		blastState = 3;
 		GameObject.Find ("spAssetHolder").GetComponent<Image>().sprite = blastAssets [2];
-		float po1 = ((float)Screen.width/220f);
-		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+((spPos[56].x+0.28f)*po1), ((float)Screen.height/2)+((spPos[56].y-1f)*po1), 0f);
+		float posUnit = Screen.width/220f;
+		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().position = new Vector3 (((float)Screen.width/2)+((spPos[56].x+0.28f)*posUnit), ((float)Screen.height/2)+((spPos[56].y-1f)*posUnit), 0f);
 		GameObject.Find ("spAssetHolder").GetComponent<RectTransform> ().sizeDelta = iniSpriteSize;
 		GameObject.Find ("spAssetHolder").GetComponent<RectTransform>().sizeDelta *= 1.8f*spSizes[56];
 		// In multiplayer the flag stays set until the next sprite, so the same blast cannot charge
