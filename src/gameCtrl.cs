@@ -317,21 +317,20 @@ public class gameCtrl : MonoBehaviour  {
 							// A touchElapsed of 0 means the finger was never counted down in this
 							// window, so the player gets only 1 point.
 							if (touchElapsed > 0) {
-								int scAdd2 = 0;
 								// Low-value sprites pay on speed: under a quarter of the window
 								// gives full value, under a third gives two thirds, otherwise one
 								// third, all rounded up. For example, a value of 5 gives 5, 4 or
 								// 2.
 								if (spScores [currentImageIndex] < 10) {
-									scAdd2 = Mathf.CeilToInt (spScores [currentImageIndex] * 0.33333334f);
+									scAdd = Mathf.CeilToInt (spScores [currentImageIndex] * 0.33333334f);
 									if (touchElapsed < (timePerImg / 3f))
-										scAdd2 = Mathf.CeilToInt (spScores [currentImageIndex] * 0.6666667f);
+										scAdd = Mathf.CeilToInt (spScores [currentImageIndex] * 0.6666667f);
 									if (touchElapsed < (timePerImg / 4f))
-										scAdd2 = spScores [currentImageIndex];
+										scAdd = spScores [currentImageIndex];
 								} else {
 									// Sprites worth 10 or more always pay in full and pause the
 									// game for a celebration: a larger effect for values above 20.
-									scAdd2 = spScores [currentImageIndex];
+									scAdd = spScores [currentImageIndex];
 									holdImg = true;
 									Invoke ("offHold", 2f);
 									if (spScores [currentImageIndex] > 20) {
@@ -342,7 +341,6 @@ public class gameCtrl : MonoBehaviour  {
 										PlaySound ("chime");
 									}
 								}
-								scAdd = scAdd2;
 							}
 							score += scAdd;
 							PlaySound ("plus");
@@ -592,15 +590,14 @@ public class gameCtrl : MonoBehaviour  {
 						if (touchElapsed < (timePerImg / 2)) {
 							int scAdd = 1;
 							if (touchElapsed > 0) {
-								int scAdd2 = 0;
 								if (spScores [currentImageIndex] < 10) {
-									scAdd2 = Mathf.CeilToInt (spScores [currentImageIndex] * 0.33333334f);
+									scAdd = Mathf.CeilToInt (spScores [currentImageIndex] * 0.33333334f);
 									if (touchElapsed < (timePerImg / 3f))
-										scAdd2 = Mathf.CeilToInt (spScores [currentImageIndex] * 0.6666667f);
+										scAdd = Mathf.CeilToInt (spScores [currentImageIndex] * 0.6666667f);
 									if (touchElapsed < (timePerImg / 4f))
-										scAdd2 = spScores [currentImageIndex];
+										scAdd = spScores [currentImageIndex];
 								} else {
-									scAdd2 = spScores [currentImageIndex];
+									scAdd = spScores [currentImageIndex];
 									holdImg = true;
 									Invoke ("offHold", 2f);
 									if (spScores [currentImageIndex] > 20) {
@@ -611,7 +608,6 @@ public class gameCtrl : MonoBehaviour  {
 										PlaySound ("chime");
 									}
 								}
-								scAdd = scAdd2;
 							}
 							score += scAdd;
 							PlaySound ("plus");
