@@ -322,9 +322,9 @@ public class gameCtrl : MonoBehaviour  {
 								// third, all rounded up. For example, a value of 5 gives 5, 4 or
 								// 2.
 								if (spScores [currentImageIndex] < 10) {
-									scAdd = Mathf.CeilToInt (spScores [currentImageIndex] * 0.33333334f);
+									scAdd = Mathf.CeilToInt (spScores [currentImageIndex] * (1f / 3f));
 									if (touchElapsed < (timePerImg / 3f))
-										scAdd = Mathf.CeilToInt (spScores [currentImageIndex] * 0.6666667f);
+										scAdd = Mathf.CeilToInt (spScores [currentImageIndex] * (2f / 3f));
 									if (touchElapsed < (timePerImg / 4f))
 										scAdd = spScores [currentImageIndex];
 								} else {
@@ -591,9 +591,9 @@ public class gameCtrl : MonoBehaviour  {
 							int scAdd = 1;
 							if (touchElapsed > 0) {
 								if (spScores [currentImageIndex] < 10) {
-									scAdd = Mathf.CeilToInt (spScores [currentImageIndex] * 0.33333334f);
+									scAdd = Mathf.CeilToInt (spScores [currentImageIndex] * (1f / 3f));
 									if (touchElapsed < (timePerImg / 3f))
-										scAdd = Mathf.CeilToInt (spScores [currentImageIndex] * 0.6666667f);
+										scAdd = Mathf.CeilToInt (spScores [currentImageIndex] * (2f / 3f));
 									if (touchElapsed < (timePerImg / 4f))
 										scAdd = spScores [currentImageIndex];
 								} else {
