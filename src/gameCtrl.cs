@@ -223,9 +223,9 @@ public class gameCtrl : MonoBehaviour  {
 		// excludes its upper bound, so every index is used exactly once.
 		while (spItems.Count != 0) 
 		{
-			int ranT = Random.Range(0,spItems.Count);
-			tempList.Add(spItems[ranT]);
-			spItems.RemoveAt(ranT);
+			int randNum = Random.Range(0,spItems.Count);
+			tempList.Add(spItems[randNum]);
+			spItems.RemoveAt(randNum);
 		}
 		spItems = tempList;
 	}
