@@ -333,7 +333,7 @@ public class GPGSmanager : MonoBehaviour, RealTimeMultiplayerListener {
 		}
 		#endregion
 
-		#region multipalyer
+		#region multiplayer
 		/// <summary>
 		/// A hidden status group is also non-interactable, so its controls cannot be clicked while
 		/// invisible.
